@@ -128,7 +128,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine c) => c.done = true;
         public void StopAllCoroutines() => Engine.coroutines.Where(c => c.owner == this).ToList().ForEach(StopCoroutine);
-        public void Invoke(string method, float time) => Engine.invokes.Add((this, method, Time.time + time));
+        public void Invoke(string method, float time) => Engine.invokes.Add((this, method, Engine.now + time));
     }
 
     public class Coroutine
@@ -137,13 +137,13 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal bool done;
         internal int frame;
-        internal float wakeAt;
+        internal double wakeAt;
 
         internal void Step()
         {
             frame = Engine.frame;
             done = !routine.MoveNext();
-            wakeAt = routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
+            wakeAt = routine.Current is WaitForSeconds w ? Engine.now + w.seconds : 0;
         }
     }
 
@@ -270,12 +270,14 @@ namespace UnityEngine
     // The engine's part: the host registers the scene builders by build index and runs the frames.
     public static class Engine
     {
-        public static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-        internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<(MonoBehaviour owner, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
-        internal static readonly List<Object> doomed = new List<Object>();
+        public static readonly Dictionary<int, Action> scenes = new();
+        internal static readonly List<GameObject> objects = new();
+        internal static readonly List<Coroutine> coroutines = new();
+        internal static readonly List<(MonoBehaviour owner, string method, double time)> invokes = new();
+        internal static readonly List<Object> doomed = new();
         internal static int frame, scene, sceneToLoad = -1;
+        // Game time is summed in double, so that 60 steps of 1/60 s make one second.
+        internal static double now;
 
         static List<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => !b.destroyed).ToList();
 
@@ -283,7 +285,7 @@ namespace UnityEngine
         {
             frame++;
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
+            Time.time = (float)(now += deltaTime);
             for (var fresh = Behaviours().Where(b => !b.awoke).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.awoke).ToList())
             {
                 fresh.ForEach(b => { b.awoke = true; b.Call("Awake"); });
@@ -303,13 +305,12 @@ namespace UnityEngine
             {
                 b.Call("Update");
             }
-            // A little slack, so that float time that adds up to a wait isn't a frame late.
-            foreach (var c in coroutines.ToList().Where(c => !c.done && !c.owner.destroyed && c.frame < frame && Time.time >= c.wakeAt - 1e-4f))
+            foreach (var c in coroutines.ToList().Where(c => !c.done && !c.owner.destroyed && c.frame < frame && now >= c.wakeAt - 1e-9))
             {
                 c.Step();
             }
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
-            foreach (var i in invokes.Where(i => Time.time >= i.time - 1e-4f).ToList())
+            foreach (var i in invokes.Where(i => now >= i.time - 1e-9).ToList())
             {
                 invokes.Remove(i);
                 if (!i.owner.destroyed) i.owner.Call(i.method);
@@ -334,6 +335,7 @@ namespace UnityEngine
             invokes.Clear();
             Input.down.Clear();
             Time.time = frame = 0;
+            now = 0;
             sceneToLoad = -1;
         }
 
