@@ -46,6 +46,7 @@ public class ClickToShoot : MonoSingleton<ClickToShoot>
             lastReaload = null;
         }
 
+        bullets--;
         AudioManager.instance.Play("GunShot");
     }
 

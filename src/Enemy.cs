@@ -24,6 +24,7 @@ public class Enemy : MonoBehaviour
         MonoSingleton<UiManager>.Instance.ShotSheep();
         MonoSingleton<SpawnManager>.Instance.killsPerRound++;
         animator.SetTrigger("Death");
+        animator.GetComponent<SheepMovement>().Death();
         // Only this component is destroyed, so the same sheep cannot be hit again while the death
         // animation plays.
         Destroy(this);

@@ -43,6 +43,7 @@ public class SpawnManager : MonoSingleton<SpawnManager>
             sheep.midWayPos = middlePoints[midIndex].transform.position;
             sheep.finalPos = finalPoints[finalIndex].transform.position;
             sheep.speed = roundSpeed;
+            sheep.StartRun();
             yield return wait;
         }
     }

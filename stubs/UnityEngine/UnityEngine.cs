@@ -63,7 +63,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component, new()
         {
-            var c = new T { gameObject = this, name = name };
+            var c = new T { gameObject = this };
             components.Add(c);
             return c;
         }
@@ -83,7 +83,7 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T[] GetComponentsInParent<T>() =>
-            transform.parent == null ? gameObject.components.OfType<T>().ToArray() : gameObject.components.OfType<T>().Concat(transform.parent.GetComponentsInParent<T>()).ToArray();
+            gameObject.components.OfType<T>().Concat(transform.parent?.GetComponentsInParent<T>() ?? new T[0]).ToArray();
     }
 
     public class Transform : Component
@@ -107,10 +107,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
+    public class Behaviour : Component { public bool enabled = true; }
 
     public class MonoBehaviour : Behaviour
     {
@@ -149,7 +146,7 @@ namespace UnityEngine
 
     public class WaitForSeconds
     {
-        internal readonly float seconds;
+        internal float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
@@ -169,10 +166,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Quaternion
-    {
-        public static Quaternion identity => new Quaternion();
-    }
+    public struct Quaternion { public static Quaternion identity; }
 
     public struct Color
     {
@@ -225,7 +219,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string trigger;
+        public string trigger; // the last one set
         public void SetTrigger(string name) => trigger = name;
     }
 
@@ -255,16 +249,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
+        public static void LogWarning(object message) => Log(message);
     }
 
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
-
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public class HideInInspectorAttribute : Attribute { }
-
     public class SerializeFieldAttribute : Attribute { }
 
     // The engine's part: the host registers the scene builders by build index and runs the frames.
@@ -298,7 +287,7 @@ namespace UnityEngine
             if (Input.GetMouseButtonDown(0) && Camera.main != null)
             {
                 var point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                var hit = objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<BoxCollider2D>()?.Holds(point) == true);
+                var hit = objects.LastOrDefault(o => o.activeInHierarchy && o.GetComponent<BoxCollider2D>()?.Holds(point) == true);
                 hit?.components.OfType<MonoBehaviour>().Where(b => b.started && b.enabled).ToList().ForEach(b => b.Call("OnMouseDown"));
             }
             foreach (var b in Behaviours().Where(b => b.started && b.enabled))
@@ -358,17 +347,11 @@ namespace UnityEngine
     }
 }
 
-namespace UnityEngine.Audio
-{
-    public class AudioMixerGroup : Object { }
-}
+namespace UnityEngine.Audio { public class AudioMixerGroup : Object { } }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-    }
+    public struct Scene { public int buildIndex; }
 
     public static class SceneManager
     {
@@ -378,18 +361,6 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace UnityEngine.UI
-{
-    public class Image : Behaviour
-    {
-        public Color color = Color.white;
-    }
-}
+namespace UnityEngine.UI { public class Image : Behaviour { public Color color = Color.white; } }
 
-namespace TMPro
-{
-    public class TextMeshProUGUI : UnityEngine.Behaviour
-    {
-        public string text;
-    }
-}
+namespace TMPro { public class TextMeshProUGUI : UnityEngine.Behaviour { public string text; } }
