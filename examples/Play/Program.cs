@@ -12,15 +12,15 @@ using Object = UnityEngine.Object;
 Scenes.Register();
 SceneManager.LoadScene(0);
 var shown = "";
-void Run(float seconds)
+void Run(int frames)
 {
-    for (var i = 0; i < Math.Max(1, (int)Math.Round(seconds * 60)); i++)
+    for (var i = 0; i < frames; i++)
     {
         Engine.Frame(1 / 60f);
         if (Scenes.Screen() != shown) Console.WriteLine($"{Time.time,7:0.00}s {shown = Scenes.Screen()}");
     }
 }
-Run(0);
+Run(1);
 string line;
 while ((line = Console.ReadLine()) != null)
 {
@@ -29,19 +29,19 @@ while ((line = Console.ReadLine()) != null)
     {
         case "play":
             Object.FindObjectsOfType<NextScene>().FirstOrDefault()?.ChangeScene();
-            Run(0);
+            Run(1);
             break;
         case "wait" when a.Length == 2 && float.TryParse(a[1], out var s):
-            Run(s);
+            Run((int)Math.Round(s * 60));
             break;
         case "click" when a.Length == 3 && float.TryParse(a[1], out var x) && float.TryParse(a[2], out var y):
             Input.mousePosition = new Vector3(x, y, 0);
             Input.down.Add(0);
-            Run(0);
+            Run(1);
             break;
         case "space":
             Input.down.Add(KeyCode.Space);
-            Run(0);
+            Run(1);
             break;
         case "look":
             foreach (var t in Object.FindObjectsOfType<CrossHair>().Select(c => c.transform).Concat(Object.FindObjectsOfType<SheepMovement>().Select(m => m.transform)))

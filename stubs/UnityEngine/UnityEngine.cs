@@ -29,7 +29,7 @@ namespace UnityEngine
             var clone = new GameObject(original.name + "(Clone)") { activeSelf = original.activeSelf };
             clone.transform.position = position;
             clone.transform.localScale = original.transform.localScale;
-            foreach (var c in original.components.Skip(1))
+            foreach (var c in original.components.Skip(1)) // all but the Transform
             {
                 var copy = (Component)c.MemberwiseClone();
                 copy.gameObject = clone;
@@ -46,7 +46,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new();
         internal bool kept;
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -89,7 +89,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         Transform _parent;
-        internal readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new();
         public Vector3 position;
         public Vector3 localScale = new Vector3(1, 1, 1);
         public int childCount => children.Count;
@@ -185,7 +185,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random random = new System.Random();
+        static readonly System.Random random = new();
         public static int Range(int min, int max) => random.Next(min, max);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
@@ -202,7 +202,7 @@ namespace UnityEngine
     {
         // The host sets these for one frame: the mouse position, and the keys and mouse buttons (ints) that went down.
         public static Vector3 mousePosition;
-        public static readonly HashSet<object> down = new HashSet<object>();
+        public static readonly HashSet<object> down = new();
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButtonDown(int button) => down.Contains(button);
     }
@@ -287,6 +287,7 @@ namespace UnityEngine
             if (Input.GetMouseButtonDown(0) && Camera.main != null)
             {
                 var point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                // The newest object, drawn on top, takes the click.
                 var hit = objects.LastOrDefault(o => o.activeInHierarchy && o.GetComponent<BoxCollider2D>()?.Holds(point) == true);
                 hit?.components.OfType<MonoBehaviour>().Where(b => b.started && b.enabled).ToList().ForEach(b => b.Call("OnMouseDown"));
             }
