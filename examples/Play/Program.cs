@@ -17,7 +17,8 @@ void Run(int frames)
     for (var i = 0; i < frames; i++)
     {
         Engine.Frame(1 / 60f);
-        if (Scenes.Screen() != shown) Console.WriteLine($"{Time.time,7:0.00}s {shown = Scenes.Screen()}");
+        var screen = Scenes.Screen();
+        if (screen != shown) Console.WriteLine($"{Time.time,7:0.00}s {shown = screen}");
     }
 }
 Run(1);

@@ -275,7 +275,8 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = deltaTime;
             Time.time = (float)(now += deltaTime);
-            for (var fresh = Behaviours().Where(b => !b.awoke).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.awoke).ToList())
+            List<MonoBehaviour> fresh;
+            while ((fresh = Behaviours().Where(b => !b.awoke).ToList()).Count > 0)
             {
                 fresh.ForEach(b => { b.awoke = true; b.Call("Awake"); });
             }
@@ -323,6 +324,7 @@ namespace UnityEngine
             objects.ToList().ForEach(Kill);
             coroutines.Clear();
             invokes.Clear();
+            doomed.Clear();
             Input.down.Clear();
             Time.time = frame = 0;
             now = 0;
