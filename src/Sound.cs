@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Audio;
 
-// Saves volume and pitch for each sound +
+// Saves volume and pitch for each sound
 [System.Serializable]
 public class Sound
 {
