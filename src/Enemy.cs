@@ -12,7 +12,7 @@ public class Enemy : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (MonoSingleton<ClickToShoot>.Instance.bullets > 0)
+        if (ClickToShoot.Instance.bullets > 0)
         {
             Hit();
         }
@@ -21,8 +21,8 @@ public class Enemy : MonoBehaviour
     public void Hit()
     {
         AudioManager.instance.Play("Hit");
-        MonoSingleton<UiManager>.Instance.ShotSheep();
-        MonoSingleton<SpawnManager>.Instance.killsPerRound++;
+        UiManager.Instance.ShotSheep();
+        SpawnManager.Instance.killsPerRound++;
         animator.SetTrigger("Death");
         animator.GetComponent<SheepMovement>().Death();
         // Only this component is destroyed, so the same sheep cannot be hit again while the death

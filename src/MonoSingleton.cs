@@ -23,7 +23,7 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
     public void Awake()
     {
         // The last object to wake becomes the instance; earlier ones are not destroyed.
-        MonoSingleton<T>._instance = this as T;
+        _instance = this as T;
         Init();
     }
 

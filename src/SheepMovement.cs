@@ -39,8 +39,8 @@ public class SheepMovement : MonoBehaviour
             yield return null;
         }
 
-        MonoSingleton<UiManager>.Instance.MissedSheep();
-        MonoSingleton<SpawnManager>.Instance.removeSheep();
+        UiManager.Instance.MissedSheep();
+        SpawnManager.Instance.removeSheep();
         Destroy(gameObject);
     }
 
@@ -61,7 +61,7 @@ public class SheepMovement : MonoBehaviour
 
     void Dissapear()
     {
-        MonoSingleton<SpawnManager>.Instance.removeSheep();
+        SpawnManager.Instance.removeSheep();
         Destroy(gameObject);
         enabled = false;
     }

@@ -80,12 +80,12 @@ public class SpawnManager : MonoSingleton<SpawnManager>
             killsRequired = Mathf.Min(wave, 10);
             // Speed rises by one each wave, e.g. wave 3 with initialSpeed 2 runs at 5.
             roundSpeed = wave + initialSpeed;
-            MonoSingleton<TextManager>.Instance.objectiveTextObject.SetActive(false);
+            TextManager.Instance.objectiveTextObject.SetActive(false);
             // Ten kills means every sheep was shot, so killsPerRound is read before it is cleared
             // below.
             if (killsPerRound == 10)
             {
-                MonoSingleton<TextManager>.Instance.Display("Perfect!", 2, false);
+                TextManager.Instance.Display("Perfect!", 2, false);
                 yield return new WaitForSeconds(2.2f);
             }
 
@@ -100,18 +100,18 @@ public class SpawnManager : MonoSingleton<SpawnManager>
             {
                 time = (wave - 4) + ":00 am";
             }
-            MonoSingleton<TextManager>.Instance.Display(time, 3, true);
+            TextManager.Instance.Display(time, 3, true);
             yield return new WaitForSeconds(3);
             // Kills are cleared only after the banner, once the Perfect check has used them.
             killsPerRound = 0;
-            MonoSingleton<UiManager>.Instance.ResetSheepIcons();
+            UiManager.Instance.ResetSheepIcons();
             if (killsRequired == 10)
             {
-                MonoSingleton<TextManager>.Instance.updateObjective("Shoot ALL sheep to stay awake");
+                TextManager.Instance.updateObjective("Shoot ALL sheep to stay awake");
             }
             else
             {
-                MonoSingleton<TextManager>.Instance.updateObjective("Shoot " + killsRequired + " sheep to stay awake");
+                TextManager.Instance.updateObjective("Shoot " + killsRequired + " sheep to stay awake");
             }
             StartCoroutine(Spawn());
         }
@@ -120,11 +120,11 @@ public class SpawnManager : MonoSingleton<SpawnManager>
     IEnumerator GameOver()
     {
         AudioManager.instance.Play("GameOver");
-        MonoSingleton<TextManager>.Instance.objectiveTextObject.SetActive(false);
-        MonoSingleton<TextManager>.Instance.Display("Game Over", 3, true);
+        TextManager.Instance.objectiveTextObject.SetActive(false);
+        TextManager.Instance.Display("Game Over", 3, true);
         // The extra 0.2 seconds lets the flicker routine finish before the next message.
         yield return new WaitForSeconds(3.2f);
-        MonoSingleton<TextManager>.Instance.Display("Nice Try!", 2, false);
+        TextManager.Instance.Display("Nice Try!", 2, false);
         yield return new WaitForSeconds(3);
         // Reloading the active scene rebuilds every manager, resetting wave and score.
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
@@ -132,14 +132,14 @@ public class SpawnManager : MonoSingleton<SpawnManager>
 
     IEnumerator Win()
     {
-        MonoSingleton<TextManager>.Instance.updateObjective("You just deprived yourself of a basic human need");
-        MonoSingleton<TextManager>.Instance.Display("You Win", 5, true);
+        TextManager.Instance.updateObjective("You just deprived yourself of a basic human need");
+        TextManager.Instance.Display("You Win", 5, true);
         yield return new WaitForSeconds(5.2f);
-        MonoSingleton<TextManager>.Instance.updateObjective("After all, who needs sleeping when you can play a duck hunt clone all night?");
-        MonoSingleton<TextManager>.Instance.Display("Great Job!", 5, false);
+        TextManager.Instance.updateObjective("After all, who needs sleeping when you can play a duck hunt clone all night?");
+        TextManager.Instance.Display("Great Job!", 5, false);
         yield return new WaitForSeconds(5.2f);
-        MonoSingleton<TextManager>.Instance.updateObjective("Seriously get some sleep");
+        TextManager.Instance.updateObjective("Seriously get some sleep");
         // An infinite duration keeps this message on screen for good.
-        MonoSingleton<TextManager>.Instance.Display("Thanks for playing!", Mathf.Infinity, false);
+        TextManager.Instance.Display("Thanks for playing!", Mathf.Infinity, false);
     }
 }
